@@ -20,7 +20,6 @@ namespace dalririo
 
         List<string> permission_list = new List<string>();
         string dialog_content = "";
-        int req_code;
 
         public PermissionUtils(Activity activity)
         {
@@ -32,7 +31,6 @@ namespace dalririo
         {
             this.permission_list = permissions;
             this.dialog_content = dialog_content;
-            this.req_code = request_code;
 
             string[] listPermissionsNeeded = permissions.Where(p => ContextCompat.CheckSelfPermission(current_activity, p) != Permission.Granted).ToArray();
             if (listPermissionsNeeded.Length > 0)

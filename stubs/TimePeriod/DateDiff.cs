@@ -15,7 +15,7 @@ namespace Itenso.TimePeriod
             }
             // Whole calendar months from date1 to date2: a month counts once its day is reached.
             Months = (date2.Year - date1.Year) * 12 + date2.Month - date1.Month;
-            if (date2.Day < date1.Day || (date2.Day == date1.Day && date2.TimeOfDay < date1.TimeOfDay)) Months--;
+            if (date2.Day < date1.Day) Months--;
         }
 
         public int Months { get; }
