@@ -217,31 +217,24 @@ namespace dalririo
                 //birthday / anniversary list request
                 if (request == "Birthday List")
                 {
-                    // Month and day are compared separately, so a range crossing a month boundary
-                    // does not behave like a date range. Example: 25 Jan to 5 Feb matches months
-                    // 01 to 02 and days 25 to 05, and days 25 to 05 match nothing.
-                    i_filter = " WHERE ((strftime('%m', c.dob_a) BETWEEN '" + bday_from_dt.ToString("MM") + "' AND '" + pol_to_dt.ToString("MM") + "')" +
-                           " AND (strftime('%d', c.dob_a) BETWEEN '" + bday_from_dt.ToString("dd") + "' AND '" + pol_to_dt.ToString("dd") + "')) ";
+                    i_filter = " WHERE ((strftime('%m-%d', c.dob_a) BETWEEN '" + bday_from_dt.ToString("MM-dd") + "' AND '" + pol_to_dt.ToString("MM-dd") + "')) ";
                 }
 
                 if (request == "Anniversary List")
                 {
-                    i_filter = " WHERE ((strftime('%m', c.mar_date) BETWEEN '" + anni_from_dt.ToString("MM") + "' AND '" + anni_to_dt.ToString("MM") + "')" +
-                           " AND (strftime('%d', c.mar_date) BETWEEN '" + anni_from_dt.ToString("dd") + "' AND '" + anni_to_dt.ToString("dd") + "')) ";
+                    i_filter = " WHERE ((strftime('%m-%d', c.mar_date) BETWEEN '" + anni_from_dt.ToString("MM-dd") + "' AND '" + anni_to_dt.ToString("MM-dd") + "')) ";
                 }
 
                 if (request == "Client List")
                 {
                     if (filter.GetString("filter_bd") == "Y")
                     {
-                        i_filter += " AND ((strftime('%m', c.dob_a) BETWEEN '" + bday_from_dt.ToString("MM") + "' AND '" + pol_to_dt.ToString("MM") + "')" +
-                             " AND (strftime('%d', c.dob_a) BETWEEN '" + bday_from_dt.ToString("dd") + "' AND '" + pol_to_dt.ToString("dd") + "')) ";
+                        i_filter += " AND ((strftime('%m-%d', c.dob_a) BETWEEN '" + bday_from_dt.ToString("MM-dd") + "' AND '" + pol_to_dt.ToString("MM-dd") + "')) ";
                     }
 
                     if (filter.GetString("filter_ann") == "Y")
                     {
-                        i_filter += " AND ((strftime('%m', c.mar_date) BETWEEN '" + anni_from_dt.ToString("MM") + "' AND '" + anni_to_dt.ToString("MM") + "')" +
-                             " AND (strftime('%d', c.mar_date) BETWEEN '" + anni_from_dt.ToString("dd") + "' AND '" + anni_to_dt.ToString("dd") + "')) ";
+                        i_filter += " AND ((strftime('%m-%d', c.mar_date) BETWEEN '" + anni_from_dt.ToString("MM-dd") + "' AND '" + anni_to_dt.ToString("MM-dd") + "')) ";
                     }
 
                     if (!string.IsNullOrEmpty(i_filter))

@@ -78,6 +78,10 @@ namespace dalririo.Tests
             Assert.Equal("", Names("Client List", Filter("filter_bd", "Y", "filter_bd_from", y + "-01", "filter_bd_to", y + "-20",
                 "filter_ann", "Y", "filter_ann_from", y + "-01", "filter_ann_to", y + "-10")));
             Assert.Equal("Asha:P1", Names("Client List", Filter("filter_ann", "Y", "filter_ann_from", y + "-01", "filter_ann_to", y + "-28")));
+
+            Insert("client", "familycode, perscode, name, dob_a, mar_date", "F2", "1", "Chitra", "1990-03-02", "2015-04-28");
+            Assert.Equal("Chitra:", Names("Birthday List", Filter("filter_bd", "Y", "filter_bd_from", "2026-02-20", "filter_bd_to", "2026-03-03")));
+            Assert.Equal("Chitra:", Names("Anniversary List", Filter("filter_ann", "Y", "filter_ann_from", "2026-04-25", "filter_ann_to", "2026-05-02")));
         }
 
         [Fact]
