@@ -988,9 +988,7 @@ namespace dalririo
 			string i_filter = "";
 			if (check == true)
 			{
-                // A value cannot start with all four prefixes at once, so this WHERE matches no
-                // rows and check=true updates nothing.
-                i_filter = "WHERE (familycode LIKE 'P1%' AND familycode LIKE 'P2%' AND familycode LIKE 'P3%' AND familycode LIKE 'P4%')";
+                i_filter = "WHERE (familycode LIKE 'P1%' OR familycode LIKE 'P2%' OR familycode LIKE 'P3%' OR familycode LIKE 'P4%')";
 			}
 
             var _res_policy = sqldb.RawQuery("SELECT * FROM policies " + i_filter, null);

@@ -167,6 +167,13 @@ namespace dalririo.Tests
             Insert("client", "familycode, perscode, name", "F1", "1", "Asha");
             logic.db.UpdateServiceTax();
             Assert.Equal(2090, logic.db.getClientPolicy("X1").GetDouble("tpremium"));
+
+            Insert("client", "familycode, perscode, name", "P2", "1", "Ravi");
+            Insert("policies", "policy_no, familycode, perscode, plan, premium, tpremium, issue_date, next_premium", "X2", "P2", "1", "814", "2000", "0", "2015-06-15", "2015-09-15");
+            Insert("policies", "policy_no, familycode, perscode, plan, premium, tpremium, issue_date, next_premium", "X3", "F1", "1", "814", "2000", "0", "2015-06-15", "2015-09-15");
+            logic.db.UpdateServiceTax(true);
+            Assert.Equal(2090, logic.db.getClientPolicy("X2").GetDouble("tpremium"));
+            Assert.Equal(0, logic.db.getClientPolicy("X3").GetDouble("tpremium"));
         }
 
         [Fact]
