@@ -41,9 +41,8 @@ namespace dalririo
                 }
                 else
                 {
-                    // Only text up to the second colon is kept, so a value containing ':' loses
-                    // its tail.
-                    string[] values = temp.Split(":".ToCharArray()); //split key and value
+                    // Split at the first colon only, so a value may itself contain ':'.
+                    string[] values = temp.Split(":".ToCharArray(), 2); //split key and value
                     if (values.Length >= 2)
                     {
                         // A repeated key throws from Add and aborts loading.

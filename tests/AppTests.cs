@@ -13,13 +13,14 @@ namespace dalririo.Tests
         public void Settings_keep_other_keys_and_comment_lines()
         {
             Open();
-            File.WriteAllLines(logic.path + logic.iniFile, new[] { "; agent settings", "NAME:Ravi", "", "AGENTLOGIN:agent~secret" });
+            File.WriteAllLines(logic.path + logic.iniFile, new[] { "; agent settings", "NAME:Ravi", "", "AGENTLOGIN:agent~secret", "SITE:http://agent.example" });
 
             logic.writeINI("VERSION", "26.1.1");
             logic.writeINI("NAME", "Meera");
 
-            Assert.Equal(new[] { "; agent settings", "NAME:Meera", "", "AGENTLOGIN:agent~secret", "VERSION:26.1.1" }, File.ReadAllLines(logic.path + logic.iniFile));
+            Assert.Equal(new[] { "; agent settings", "NAME:Meera", "", "AGENTLOGIN:agent~secret", "SITE:http://agent.example", "VERSION:26.1.1" }, File.ReadAllLines(logic.path + logic.iniFile));
             Assert.Equal("26.1.1", logic.readINI("VERSION"));
+            Assert.Equal("http://agent.example", logic.readINI("SITE"));
             Assert.Null(logic.readINI("MISSING"));
             logic.setLogin();
             Assert.Equal(new[] { "agent", "secret" }, logic.portalLogin);
