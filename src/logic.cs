@@ -105,10 +105,9 @@ namespace dalririo
                 if (!string.IsNullOrEmpty(dmobile) && !string.IsNullOrEmpty(dversion))
                 {
                     string nwVer = urlClass.getMISUrl("http://updates.example/insureconnect?m=get&f=" + dmobile.Trim(), "");
-                    if (!string.IsNullOrEmpty(nwVer))
+                    if (!string.IsNullOrEmpty(nwVer) && System.Version.TryParse(nwVer, out System.Version nver))
                     {
                         System.Version cver = new System.Version(dversion);
-                        System.Version nver = new System.Version(nwVer);
                         if (cver.CompareTo(nver) < 0) { welcomeText = urlClass.getMISUrl("http://updates.example/insureconnect?m=gettext&f=" + dmobile.Trim(), ""); chk = true; }
                         else { dataversion = dversion; chk = false; }
                     }

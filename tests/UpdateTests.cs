@@ -36,6 +36,9 @@ namespace dalririo.Tests
             logic.dataversion = "";
             Assert.False(logic.checkUpdate());
             Assert.Equal("26.1.1", logic.dataversion);
+
+            File.WriteAllText(served + "/9876543210.version", "<html>Not found</html>");
+            Assert.False(logic.checkUpdate());
         }
 
         [Fact]
