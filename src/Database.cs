@@ -164,6 +164,7 @@ namespace dalririo
 
                     res_family.MoveToNext();
                 }
+                res_family.Close();
             }
             catch (Exception sqlite_run_ex)
             {
@@ -279,6 +280,7 @@ namespace dalririo
 
                     res_clientpolicy.MoveToNext();
                 }
+                res_clientpolicy.Close();
             }
             catch (Exception sqlite_run_ex)
             {

@@ -170,8 +170,8 @@ namespace dalririo
             try
             {
                 WebRequest httpReq = WebRequest.Create("http://updates.example/index.php?route=information/download/api&product_code=" + upc);
-                WebResponse httpResp = httpReq.GetResponse();
-                StreamReader httpRdr = new StreamReader(httpResp.GetResponseStream());
+                using WebResponse httpResp = httpReq.GetResponse();
+                using StreamReader httpRdr = new StreamReader(httpResp.GetResponseStream());
                 string data = httpRdr.ReadToEnd();
                 if (string.IsNullOrEmpty(data))
                     resp = "Your " + productname + " is already uptodate!";
@@ -397,7 +397,7 @@ namespace dalririo
                 Canvas canvas = new Canvas(bitmap);
                 picture.Draw(canvas);
                 string imgFile = path + dataFolder + name + ".png";
-                var stream = new FileStream(imgFile, FileMode.Create, FileAccess.ReadWrite);
+                using var stream = new FileStream(imgFile, FileMode.Create, FileAccess.ReadWrite);
                 if (!bitmap.Compress(Bitmap.CompressFormat.Png, 80, stream)) { }
                 stream.Close();
                 return imgFile;
