@@ -185,7 +185,7 @@ namespace dalririo
             try
             {
                 var i_filter = "";
-                DateTime pol_to_dt, bday_from_dt, anni_from_dt, anni_to_dt;
+                DateTime bday_to_dt, bday_from_dt, anni_from_dt, anni_to_dt;
                 DateTime first_day_of_this_month = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
                 DateTime last_day_of_this_month = first_day_of_this_month.AddMonths(1).AddDays(-1);
                 string pol_to = last_day_of_this_month.ToString("yyyy-MM-dd");
@@ -193,7 +193,7 @@ namespace dalririo
 
                 //default set birthday/anniv date range to current month
                 last_day_of_this_month = first_day_of_this_month.AddMonths(1).AddDays(-1);
-                pol_to_dt = last_day_of_this_month;
+                bday_to_dt = last_day_of_this_month;
                 bday_from_dt = first_day_of_this_month;
                 last_day_of_this_month = first_day_of_this_month.AddMonths(1).AddDays(-1);
                 anni_to_dt = last_day_of_this_month;
@@ -204,7 +204,7 @@ namespace dalririo
                 {
                     string bd_to = filter.GetString("filter_bd_to");
                     bday_from_dt = DateTime.ParseExact(filter.GetString("filter_bd_from"), "yyyy-MM-dd", CultureInfo.InvariantCulture);
-                    pol_to_dt = DateTime.ParseExact(bd_to, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                    bday_to_dt = DateTime.ParseExact(bd_to, "yyyy-MM-dd", CultureInfo.InvariantCulture);
                 }
 
                 //anniversary filter is selected
@@ -218,7 +218,7 @@ namespace dalririo
                 //birthday / anniversary list request
                 if (request == "Birthday List")
                 {
-                    i_filter = " WHERE ((strftime('%m-%d', c.dob_a) BETWEEN '" + bday_from_dt.ToString("MM-dd") + "' AND '" + pol_to_dt.ToString("MM-dd") + "')) ";
+                    i_filter = " WHERE ((strftime('%m-%d', c.dob_a) BETWEEN '" + bday_from_dt.ToString("MM-dd") + "' AND '" + bday_to_dt.ToString("MM-dd") + "')) ";
                 }
 
                 if (request == "Anniversary List")
@@ -230,7 +230,7 @@ namespace dalririo
                 {
                     if (filter.GetString("filter_bd") == "Y")
                     {
-                        i_filter += " AND ((strftime('%m-%d', c.dob_a) BETWEEN '" + bday_from_dt.ToString("MM-dd") + "' AND '" + pol_to_dt.ToString("MM-dd") + "')) ";
+                        i_filter += " AND ((strftime('%m-%d', c.dob_a) BETWEEN '" + bday_from_dt.ToString("MM-dd") + "' AND '" + bday_to_dt.ToString("MM-dd") + "')) ";
                     }
 
                     if (filter.GetString("filter_ann") == "Y")
@@ -944,33 +944,33 @@ namespace dalririo
             {
                 sqldb_query = "SELECT c.*, f.religion, f.headname FROM client c LEFT JOIN family f ON (c.familycode = f.familycode) WHERE c._id = ?";
 
-                var _res_agent = sqldb.RawQuery(sqldb_query, new string[] { clientid ?? "" });
+                var _res_client = sqldb.RawQuery(sqldb_query, new string[] { clientid ?? "" });
 
-                if (_res_agent.Count > 0)
+                if (_res_client.Count > 0)
 				{
-					_res_agent.MoveToFirst();
-					b.PutString ("clientid", _res_agent.GetString (_res_agent.GetColumnIndex ("_id")));
-					b.PutString ("name", _res_agent.GetString (_res_agent.GetColumnIndex ("name")));
-					b.PutString ("headname", _res_agent.GetString (_res_agent.GetColumnIndex ("headname")));
-					b.PutString ("familycode", _res_agent.GetString (_res_agent.GetColumnIndex ("familycode")));
-					b.PutString ("perscode", _res_agent.GetString (_res_agent.GetColumnIndex ("perscode")));
-					b.PutString ("mobileno", _res_agent.GetString (_res_agent.GetColumnIndex ("mobileno")));
-					b.PutString ("email", _res_agent.GetString (_res_agent.GetColumnIndex ("email")));
-					b.PutString ("sex", _res_agent.GetString (_res_agent.GetColumnIndex ("sex")));
-					b.PutString ("address", _res_agent.GetString (_res_agent.GetColumnIndex ("address")));
-					b.PutString ("street", _res_agent.GetString (_res_agent.GetColumnIndex ("street")));
-					b.PutString ("city", _res_agent.GetString (_res_agent.GetColumnIndex ("city")));
-					b.PutString ("state", _res_agent.GetString (_res_agent.GetColumnIndex ("state")));
-					b.PutString ("dob_a", _res_agent.GetString (_res_agent.GetColumnIndex ("dob_a")));
-					b.PutString ("dob_r", _res_agent.GetString (_res_agent.GetColumnIndex ("dob_r")));
-					b.PutString ("mar_date", _res_agent.GetString (_res_agent.GetColumnIndex ("mar_date")));
-					b.PutString ("designation", _res_agent.GetString (_res_agent.GetColumnIndex ("designation")));
-					b.PutString ("occupation", _res_agent.GetString (_res_agent.GetColumnIndex ("occupation")));
-					b.PutString ("height", _res_agent.GetString (_res_agent.GetColumnIndex ("height")));
-					b.PutString ("weight", _res_agent.GetString (_res_agent.GetColumnIndex ("weight")));
-					b.PutString ("religion", _res_agent.GetString (_res_agent.GetColumnIndex ("religion")));
+					_res_client.MoveToFirst();
+					b.PutString ("clientid", _res_client.GetString (_res_client.GetColumnIndex ("_id")));
+					b.PutString ("name", _res_client.GetString (_res_client.GetColumnIndex ("name")));
+					b.PutString ("headname", _res_client.GetString (_res_client.GetColumnIndex ("headname")));
+					b.PutString ("familycode", _res_client.GetString (_res_client.GetColumnIndex ("familycode")));
+					b.PutString ("perscode", _res_client.GetString (_res_client.GetColumnIndex ("perscode")));
+					b.PutString ("mobileno", _res_client.GetString (_res_client.GetColumnIndex ("mobileno")));
+					b.PutString ("email", _res_client.GetString (_res_client.GetColumnIndex ("email")));
+					b.PutString ("sex", _res_client.GetString (_res_client.GetColumnIndex ("sex")));
+					b.PutString ("address", _res_client.GetString (_res_client.GetColumnIndex ("address")));
+					b.PutString ("street", _res_client.GetString (_res_client.GetColumnIndex ("street")));
+					b.PutString ("city", _res_client.GetString (_res_client.GetColumnIndex ("city")));
+					b.PutString ("state", _res_client.GetString (_res_client.GetColumnIndex ("state")));
+					b.PutString ("dob_a", _res_client.GetString (_res_client.GetColumnIndex ("dob_a")));
+					b.PutString ("dob_r", _res_client.GetString (_res_client.GetColumnIndex ("dob_r")));
+					b.PutString ("mar_date", _res_client.GetString (_res_client.GetColumnIndex ("mar_date")));
+					b.PutString ("designation", _res_client.GetString (_res_client.GetColumnIndex ("designation")));
+					b.PutString ("occupation", _res_client.GetString (_res_client.GetColumnIndex ("occupation")));
+					b.PutString ("height", _res_client.GetString (_res_client.GetColumnIndex ("height")));
+					b.PutString ("weight", _res_client.GetString (_res_client.GetColumnIndex ("weight")));
+					b.PutString ("religion", _res_client.GetString (_res_client.GetColumnIndex ("religion")));
 				}
-				_res_agent.Close();
+				_res_client.Close();
             }
             catch (Exception sqlite_run_ex)
             {
