@@ -188,14 +188,10 @@ namespace dalririo
                 DateTime bday_to_dt, bday_from_dt, anni_from_dt, anni_to_dt;
                 DateTime first_day_of_this_month = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
                 DateTime last_day_of_this_month = first_day_of_this_month.AddMonths(1).AddDays(-1);
-                string pol_to = last_day_of_this_month.ToString("yyyy-MM-dd");
-                string pol_from = first_day_of_this_month.ToString("yyyy-MM-dd");
 
                 //default set birthday/anniv date range to current month
-                last_day_of_this_month = first_day_of_this_month.AddMonths(1).AddDays(-1);
                 bday_to_dt = last_day_of_this_month;
                 bday_from_dt = first_day_of_this_month;
-                last_day_of_this_month = first_day_of_this_month.AddMonths(1).AddDays(-1);
                 anni_to_dt = last_day_of_this_month;
                 anni_from_dt = first_day_of_this_month;
 
@@ -647,11 +643,10 @@ namespace dalririo
 					// four values stay at 0 or empty.
 					if (request == "Multiple Due List" || request == "Lapsed List" || request == "Outstanding List")
 					{
-                        Bundle latefee_bundle = new Bundle();
                         string plan = _res.GetString(_res.GetColumnIndex("plan"));
                         string mode = _res.GetString(_res.GetColumnIndex("payment_mode"));
                         pol_to = DateTime.Today.ToString("yyyy-MM-dd");
-						latefee_bundle = Utility.NEWLATEFEE(plan, mode, pol_to, _res.GetString(_res.GetColumnIndex("next_premium")), _res.GetDouble(_res.GetColumnIndex("premium")), _res.GetDouble(_res.GetColumnIndex("tpremium")));
+						Bundle latefee_bundle = Utility.NEWLATEFEE(plan, mode, pol_to, _res.GetString(_res.GetColumnIndex("next_premium")), _res.GetDouble(_res.GetColumnIndex("premium")), _res.GetDouble(_res.GetColumnIndex("tpremium")));
 
                         ins_due = latefee_bundle.GetDouble("InstDue");
 						tot_due = latefee_bundle.GetDouble("TotalPremiumDue");

@@ -139,8 +139,7 @@ namespace dalririo
 
             logic.db = new Database(this);
 
-            // Combine gets one already joined string here, so it only passes it through.
-            if (System.IO.File.Exists(System.IO.Path.Combine(logic.path + "/" + logic.dbName)))
+            if (System.IO.File.Exists(logic.path + "/" + logic.dbName))
             {
                 // The flag records which screen was opened.
                 logic.isActivity1 = true;

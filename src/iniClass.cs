@@ -66,7 +66,7 @@ namespace dalririo
 
             if (configData.ContainsKey(key))
             {
-                return configData[key].ToString();
+                return configData[key];
             }
             return null;
         }

@@ -145,7 +145,7 @@ namespace dalririo
             string logoFilePath = string.Empty;
             try
             {
-                string strPath = System.IO.Path.Combine(new string[] { dataPath + "Profile/" });
+                string strPath = dataPath + "Profile/";
                 DirectoryInfo di = new DirectoryInfo(strPath);
                 foreach (FileInfo fi in di.GetFiles("logo.*"))
                 {
@@ -232,8 +232,7 @@ namespace dalririo
                 string formattedDate;
                 try
                 {
-                    DateTime dtIn = new DateTime();
-                    dtIn = DateTime.ParseExact(value, "yyyy-MM-dd", null);
+                    DateTime dtIn = DateTime.ParseExact(value, "yyyy-MM-dd", null);
                     formattedDate = dtIn.ToString("dd/MM/yyyy");
                 }
                 catch { formattedDate = value; }
@@ -252,8 +251,7 @@ namespace dalririo
                 string formattedDate;
                 try
                 {
-                    DateTime dtIn = new DateTime();
-                    dtIn = DateTime.ParseExact(value, "dd-MM-yyyy", null);
+                    DateTime dtIn = DateTime.ParseExact(value, "dd-MM-yyyy", null);
                     formattedDate = dtIn.ToString("yyyy-MM-dd");
                 }
                 catch { formattedDate = value; }
@@ -272,8 +270,7 @@ namespace dalririo
                 string formattedDate;
                 try
                 {
-                    DateTime dtIn = new DateTime();
-                    dtIn = DateTime.ParseExact(value, "yyyy-MM-dd", null);
+                    DateTime dtIn = DateTime.ParseExact(value, "yyyy-MM-dd", null);
                     formattedDate = dtIn.ToString("dd-MM-yyyy");
                 }
                 catch { formattedDate = value; }
@@ -292,8 +289,7 @@ namespace dalririo
                 string formattedDate;
                 try
                 {
-                    DateTime dtIn = new DateTime();
-                    dtIn = DateTime.ParseExact(value, "yyyy-MM-dd", null);
+                    DateTime dtIn = DateTime.ParseExact(value, "yyyy-MM-dd", null);
                     formattedDate = dtIn.ToString("dd-MMM-yy");
                 }
                 catch { formattedDate = value; }
@@ -398,7 +394,7 @@ namespace dalririo
                 picture.Draw(canvas);
                 string imgFile = path + dataFolder + name + ".png";
                 using var stream = new FileStream(imgFile, FileMode.Create, FileAccess.ReadWrite);
-                if (!bitmap.Compress(Bitmap.CompressFormat.Png, 80, stream)) { }
+                bitmap.Compress(Bitmap.CompressFormat.Png, 80, stream);
                 stream.Close();
                 return imgFile;
             }
