@@ -59,11 +59,11 @@ namespace dalririo
                 {
                     // Opens this app's own system settings page so the user can grant the refused
                     // permissions by hand.
-                    Intent i_ = new Intent();
-                    i_.SetAction("android.settings.APPLICATION_DETAILS_SETTINGS");
-                    Android.Net.Uri uri_ = Android.Net.Uri.Parse("package:" + Android.App.Application.Context.PackageName);
-                    i_.SetData(uri_);
-                    StartActivity(i_);
+                    Intent intent = new Intent();
+                    intent.SetAction("android.settings.APPLICATION_DETAILS_SETTINGS");
+                    Android.Net.Uri uri = Android.Net.Uri.Parse("package:" + Android.App.Application.Context.PackageName);
+                    intent.SetData(uri);
+                    StartActivity(intent);
                 }
                 catch (Exception e)
                 {
@@ -123,7 +123,7 @@ namespace dalririo
 
             // Above API 29 both roots move to the app's private data directory, so the BLIM
             // folders follow it too.
-            if ((int)Build.VERSION.SdkInt > 29)
+            if (Build.VERSION.SdkInt > BuildVersionCodes.Q)
             {
                 logic.path = this.ApplicationInfo.DataDir + "/";
                 sdpath = this.ApplicationInfo.DataDir + "/";
